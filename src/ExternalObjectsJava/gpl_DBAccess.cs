@@ -292,6 +292,11 @@ namespace QueryViewer.Services
 			privCursorDef =  new CursorDef("gxpl0001", privSqlSentence, false, GxErrorMask.GX_NOMASK | GxErrorMask.GX_MASKLOOPLOCK, false, this, privParmBinds, 100, 0 ,false, false );
 		}
 
+		public ICursor[] getCursors()
+		{
+			return new ICursor[] { new ForEachCursor(privCursorDef) };
+		}
+
 		public void getResults(int cursor, IFieldGetter rslt, Object[] buf)
 		{
 			int nPars = 0;

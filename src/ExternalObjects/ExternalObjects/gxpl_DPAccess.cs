@@ -376,7 +376,7 @@ namespace QueryViewer.Services
 
 		public decimal Abs(decimal Num)
 		{
-			return decimal.Abs(Num);
+			return Math.Abs(Num);
 		}
 
 		public decimal Log(decimal Num)
