@@ -44,6 +44,11 @@ public class DBAccessTests
 		Assert.Equal("", recordset.gxTpr_Errdsc);
 		Assert.Equal(new[] { "2" }, Values(recordset.gxTpr_Rows.Single()));
 		Assert.Equal("minid", parameters.Single().gxTpr_Name);
+
+		// Positional placeholders (?) take one value per place, in the order of the SQL.
+		parameters = new List<Sdtgxpl_Parameter> { Parameter("a", "I", "1"), Parameter("b", "C", "x") };
+		new gxpl_DBAccess().ExecuteSQL("Default", "MySQL", null, "select id from customer where name = &b& and id >= &a& or name = &b&", Types("I"), parameters, new List<Sdtgxpl_AppSetting>());
+		Assert.Equal(new[] { "b", "a", "b" }, parameters.Select(parameter => parameter.gxTpr_Name).ToArray());
 	}
 
 	[Fact]

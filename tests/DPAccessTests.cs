@@ -32,7 +32,9 @@ public class DPAccessTests
 	[Fact]
 	public void LoadErrorsGoToErrdsc()
 	{
-		Sdtgxpl_SDTStructCol unknown = new gxpl_DPAccess().ExecuteDataprovider(Program.SampleDataproviderInfo("NoSuchDP"), Parameters("I", "2"));
+		gxpl_DPAccess dpAccess = new gxpl_DPAccess();
+		Assert.Equal("", dpAccess.ExecuteDataprovider(Program.SampleDataproviderInfo("SampleDP"), Parameters("I", "1")).gxTpr_Errdsc);
+		Sdtgxpl_SDTStructCol unknown = dpAccess.ExecuteDataprovider(Program.SampleDataproviderInfo("NoSuchDP"), Parameters("I", "2"));
 		Assert.StartsWith("Error loading dataprovider. ", unknown.gxTpr_Errdsc);
 		Assert.Empty(unknown.gxTpr_Sdtstructs);
 

@@ -186,6 +186,20 @@ namespace QueryViewer.Services
 					parameters.RemoveAt(i);
 			}
 
+			if (dbmsHelper.DBMSParameterName(privDBMS, "") == "?")
+			{
+				SortedList<int, object> occurrences = new SortedList<int, object>();
+				foreach (Sdtgxpl_Parameter param in parameters)
+				{
+					string placeholder = "&" + param.gxTpr_Name + "&";
+					for (int at = sqlSentence.IndexOf(placeholder); at >= 0; at = sqlSentence.IndexOf(placeholder, at + placeholder.Length))
+						occurrences[at] = param;
+				}
+				parameters.Clear();
+				foreach (object param in occurrences.Values)
+					parameters.Add(param);
+			}
+
 			if(privDBMS == "SQLServer")
 			{
 				for(int i = 0; i < parameters.Count; i++)

@@ -119,7 +119,7 @@ public class gxpl_DBAccess
 	string DBMS;
 	public GXplorer.Services.Sdtgxpl_Recordset ExecuteSQL(string dsName, string dbms, GXplorer.Services.Sdtgxpl_ConnectionInfo connInfo, string sqlSentence, GeneXus.Utils.GxSimpleCollection GXTypes, GXplorer.Services.GxObjectCollection bindParameters, GXplorer.Services.GxObjectCollection appSettings)
 	{
-		dateAsChar = gxpl_Functions.DateAsChar(dsName);
+		dateAsChar = gxpl_Functions.DateAsChar(dsName == "" ? connInfo.gxTpr_Datastore : dsName);
 		DBMS = dbms;
 		object[] args = new object[GXTypes.Count];
 		object type;
@@ -171,6 +171,19 @@ public class gxpl_DBAccess
 			ds.Connection.UserPassword = connInfo.gxTpr_Userpassword;
 			ds.Connection.Data = connInfo.gxTpr_Connectiondata;
 			ds.Connection.FullConnect();
+		}
+		if (dbmsHelper.DBMSParameterName(DBMS, "") == "?")
+		{
+			System.Collections.Generic.SortedList<int, object> occurrences = new System.Collections.Generic.SortedList<int, object>();
+			for (int j = 1; j <= bindParameters.Count; j++)
+			{
+				string placeholder = "&" + ((GXplorer.Services.Sdtgxpl_Parameter)bindParameters.Item(j)).gxTpr_Name + "&";
+				for (int at = sqlSentence.IndexOf(placeholder); at >= 0; at = sqlSentence.IndexOf(placeholder, at + placeholder.Length))
+					occurrences[at] = bindParameters.Item(j);
+			}
+			bindParameters = new GXplorer.Services.GxObjectCollection();
+			foreach (object par in occurrences.Values)
+				bindParameters.Add(par, 0);
 		}
 		ProcessParameters(sqlSentence, bindParameters);
 		ProcessAppSettings(appSettings);
@@ -738,7 +751,7 @@ public class gxpl_DPAccess
 	private bool LoadDataProviderAssembly(string dpName, out string err)
 	{
 		bool success;
-		if (DataProvider == null)
+		if (DataProvider == null || !DataProvider.GetName().Name.Equals(dpName, StringComparison.OrdinalIgnoreCase))
 		{
 			try
 			{

@@ -88,7 +88,7 @@ namespace QueryViewer.Services
 		private bool LoadDataProviderAssembly(string dpName, out string err)
 		{
 			bool ret;
-			if (privDataProvider == null)
+			if (privDataProvider == null || !privDataProvider.GetName().Name.Equals(dpName, StringComparison.OrdinalIgnoreCase))
 			{
 				try
 				{
