@@ -349,14 +349,12 @@ namespace QueryViewer.Services
 	{
 		public decimal MaxReal()
 		{
-			decimal val = new decimal(-1, -1, -1, false, 0);
-			return val;
+			return decimal.MaxValue;
 		}
 
 		public decimal MinReal()
 		{
-			decimal val = new decimal(-1, -1, -1, true, 0);
-			return val;
+			return decimal.MinValue;
 		}
 
 		public decimal Floor(decimal Num)
