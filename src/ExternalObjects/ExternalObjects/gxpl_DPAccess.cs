@@ -151,7 +151,7 @@ namespace QueryViewer.Services
 		{
 			Sdtgxpl_SDTStruct genericSdt = new Sdtgxpl_SDTStruct();
 
-			for (int i = 1; i <= ((List<Sdtgxpl_SDTItem>)templateSdtStruct.gxTpr_Items).Count; i++)
+			for (int i = 1; i <= templateSdtStruct.gxTpr_Items.Count; i++)
 			{
 				Sdtgxpl_SDTItem item = templateSdtStruct.gxTpr_Items.Item(i) as Sdtgxpl_SDTItem;
 
