@@ -186,8 +186,8 @@ namespace QueryViewer.Services
 						}
 						else
 						{
-							Sdtgxpl_SDTStruct genericSdt1 = SdtToGenericSdt(itemCol, item.gxTpr_Structcol.Item(1) as Sdtgxpl_SDTStruct);
-							genericItem.gxTpr_Structcol.Add(genericSdt1, 0);
+							Sdtgxpl_SDTStruct innerSdt = SdtToGenericSdt(itemCol, item.gxTpr_Structcol.Item(1) as Sdtgxpl_SDTStruct);
+							genericItem.gxTpr_Structcol.Add(innerSdt, 0);
 						}
 					}
 					if (item.gxTpr_Issimpleitem)
@@ -206,8 +206,8 @@ namespace QueryViewer.Services
 
 					genericItem.gxTpr_Issimpleitem = false;
 					genericItem.gxTpr_Iscollection = false;
-					Sdtgxpl_SDTStruct genericSdt1 = SdtToGenericSdt(itemSdt, item.gxTpr_Structcol.Item(1) as Sdtgxpl_SDTStruct);
-					genericItem.gxTpr_Structcol.Add(genericSdt1, 0);
+					Sdtgxpl_SDTStruct innerSdt = SdtToGenericSdt(itemSdt, item.gxTpr_Structcol.Item(1) as Sdtgxpl_SDTStruct);
+					genericItem.gxTpr_Structcol.Add(innerSdt, 0);
 				}
 				genericSdt.gxTpr_Items.Add(genericItem, 0);
 			}
