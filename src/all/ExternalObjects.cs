@@ -31,9 +31,7 @@ public class gxpl_Config
     	DBMS = "";
     	key = "Connection-" + dsName + "-";
     	GeneXus.Configuration.Config.GetValueOf(key + "DBMS", out DBMS);
-    	string d212_0001;
-    	d212_0001 = DBMS;
-    	switch (d212_0001)
+    	switch (DBMS)
    	{
       		case "sqlserver" :
          		return "SQLServer";
@@ -343,11 +341,9 @@ public class dsHelper : DataStoreHelperBase, IDataStoreHelper
                            Object[] buf )
    	{
 		int i = 0;
-		string xx_Type;
 		foreach (string GXType in GXTypes)
 		{
-			xx_Type = GXType;
-			switch (xx_Type)
+			switch (GXType)
    			{
    				case "I":
          				((Int64[])buf[i])[0] = rslt.getLong(i + 1);
@@ -495,8 +491,7 @@ public class dsHelper : DataStoreHelperBase, IDataStoreHelper
    	}
    	private int ParameterDataTypeSQLServer(string parType)
    	{
-    		string XXpar = parType;
-    		switch (XXpar)
+    		switch (parType)
     		{
     			case "I":
        				return 5 ;
@@ -520,8 +515,7 @@ public class dsHelper : DataStoreHelperBase, IDataStoreHelper
 
    	private int ParameterDataTypeMySQL(string parType)
    	{
-    		string XXpar = parType;
-    		switch (XXpar)
+    		switch (parType)
     		{
     			case "I":
        				return 12 ;
@@ -544,8 +538,7 @@ public class dsHelper : DataStoreHelperBase, IDataStoreHelper
    	}
    	private int ParameterDataTypeOracle(string parType)
    	{
-    		string XXpar = parType;
-    		switch (XXpar)
+    		switch (parType)
     		{
     			case "I":
        				return 13;
@@ -568,8 +561,7 @@ public class dsHelper : DataStoreHelperBase, IDataStoreHelper
    	}
   	private int ParameterDataTypePostgreSQL(string parType)
    	{
-    		string XXpar = parType;
-    		switch (XXpar)
+    		switch (parType)
     		{
     			case "I":
        				return 16 ;
@@ -592,8 +584,7 @@ public class dsHelper : DataStoreHelperBase, IDataStoreHelper
    	}
    	private int ParameterDataTypeInformix(string parType)
    	{
-    		string XXpar = parType;
-    		switch (XXpar)
+    		switch (parType)
     		{
     			case "I":
        				return 17;
@@ -616,8 +607,7 @@ public class dsHelper : DataStoreHelperBase, IDataStoreHelper
    	}
    	private int ParameterDataTypeDB2UDB(string parType)
    	{
-    		string XXpar = parType;
-    		switch (XXpar)
+    		switch (parType)
     		{
     			case "I":
        				return 3;
@@ -640,8 +630,7 @@ public class dsHelper : DataStoreHelperBase, IDataStoreHelper
    	}
    	private int ParameterDataTypeDB2iSeries(string parType)
    	{
-    		string XXpar = parType;
-    		switch (XXpar)
+    		switch (parType)
     		{
     			case "I":
        				return 1;
