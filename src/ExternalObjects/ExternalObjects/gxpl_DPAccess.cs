@@ -92,7 +92,7 @@ namespace QueryViewer.Services
 			{
 				try
 				{
-					privDataProvider = Assembly.Load(dpName); ;
+					privDataProvider = Assembly.Load(dpName);
 					err = "";
 					ret = true;
 				}
